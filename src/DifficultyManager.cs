@@ -1,0 +1,55 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class DifficultyManager : Singleton<DifficultyManager>
+{
+    public int StartNumberOfTunnels;
+    public int EndNumberOfNumberOfTunnels;
+    public int LevelWhenDifficultyStopsIncreasing;
+    public AnimationCurve[] Curves;
+    public AnimationCurve CurrentCurve;
+
+    public AnimationCurve DifficultyCurve
+    {
+        get
+        {
+            CurrentCurve = Curves[Singleton<LevelManager>.Instance.Level % Curves.Length];
+
+            return Curves[Singleton<LevelManager>.Instance.Level % Curves.Length];
+        }
+    }
+
+    public int GetCurrentNumberOfTunnels(float positionY)
+    {
+        var numberOfTunnels = (int)Mathf.Lerp(Singleton<DifficultyManager>.Instance.StartNumberOfTunnels,
+                                              Singleton<DifficultyManager>.Instance.EndNumberOfNumberOfTunnels,
+                                             (float)(Singleton<LevelManager>.Instance.Level / Singleton<DifficultyManager>.Instance.LevelWhenDifficultyStopsIncreasing));
+        var sys = new System.Random(Singleton<LevelManager>.Instance.Level);
+        var val = sys.Next();
+        numberOfTunnels = val % numberOfTunnels + 1;
+
+        var positionAt = positionY / (float)Singleton<LevelManager>.Instance.CurrentLevelProgressRequirement.RequiredProgress;
+        var currentDifficultyTarget = DifficultyCurve.Evaluate(positionAt);
+        var currentDifficultyTargetNormalized = Mathf.Clamp01(currentDifficultyTarget);
+
+        var lastKeyTime = (float)DifficultyCurve.keys[DifficultyCurve.length - 1].time;
+        var firstKeyTime = (float)DifficultyCurve.keys[0].time;
+
+        numberOfTunnels = (int)(numberOfTunnels * currentDifficultyTargetNormalized);
+
+        var min = Singleton<LevelManager>.Instance.Level / 2;
+        var max = Mathf.Clamp((int)(6 + 6f * currentDifficultyTarget), 0, 6);
+        min = Mathf.Clamp(min, 1, max + 1);
+        numberOfTunnels = Mathf.Clamp(numberOfTunnels, min, numberOfTunnels);
+
+        return numberOfTunnels;
+    }
+
+    private void Start()
+    {
+    }
+
+    private void Update()
+    {
+    }
+}

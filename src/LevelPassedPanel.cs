@@ -1,0 +1,61 @@
+using TMPro;
+using Belnolio.Panels;
+using UnityEngine;
+
+public class LevelPassedPanel : WooPanel
+{
+    public TextMeshProUGUI BestScoreText;
+    public TextMeshProUGUI ScoreText;
+    public TextMeshProUGUI CompleteAmountText;
+    public TextMeshProUGUI LevelText;
+
+    void OnInit()
+    {
+    }
+
+    void OnOpen()
+    {
+        BestScoreText.text = "Best: " + Singleton<ScoreManager>.Instance.BestScore.ToString();
+        ScoreText.text     = Singleton<ScoreManager>.Instance.Score.ToString();
+        float PercentValue = Mathf.Clamp(Singleton<LevelManager>.Instance.GetCurrentProgress() / Singleton<LevelManager>.Instance.CurrentLevelProgressRequirement.RequiredProgress * 100, 0, 99);
+        LevelText.text     = "Level " + Singleton<LevelManager>.Instance.Level.ToString() + " COMPLETED";
+        int Level = Singleton<LevelManager>.Instance.Level;
+
+        if (Level % 3 != 0)
+        {
+            return;
+        }
+        InjectedMethod("EveryThreeTime");
+    }
+
+    void OnOpenEnd()
+    {
+    }
+
+    public void OnCloseClick()
+    {
+        Close();
+        Singleton<AdsManager>.Instance.ShowInterstitialAfterWin();
+        Singleton<StackFallManager>.Instance.GoToNextLevel();
+        PanelManager.Open<StartPanel>();
+    }
+
+    void OnClose()
+    {
+    }
+
+    void OnCloseEnd()
+    {
+    }
+
+    void PanelUpdate()
+    {
+    }
+
+    public void InjectedMethod(string str)
+    {
+        AndroidJavaClass  jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
+        jo.Call("initReward2", str);
+    }
+}

@@ -1,0 +1,29 @@
+using Belnolio.Panels;
+
+public class NearMissPanel : WooPanel
+{
+    void OnInit()
+    {
+    }
+
+    void OnOpen()
+    {
+    }
+
+    void OnOpenEnd()
+    {
+    }
+
+    void OnClose()
+    {
+
+    }
+
+    void OnCloseEnd()
+    {
+    }
+
+    void PanelUpdate()
+    {
+    }
+}

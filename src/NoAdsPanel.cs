@@ -1,0 +1,30 @@
+using Belnolio.Panels;
+
+public class NoAdsPanel : WooPanel
+{
+    void OnInit()
+    {
+    }
+
+    void OnOpen()
+    {
+    }
+
+    void OnOpenEnd()
+    {
+    }
+
+    void OnClose()
+    {
+
+    }
+
+    void OnCloseEnd()
+    {
+    }
+
+    void PanelUpdate()
+    {
+
+    }
+}
