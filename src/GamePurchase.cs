@@ -5,6 +5,7 @@ public class GamePurchase : Singleton<GamePurchase>, IPurchaseDelegate
 {
     public void RestorePurchases()
     {
+        VoodooSauce.RestorePurchases();
     }
 
     private void Awake()
@@ -40,6 +41,6 @@ public class GamePurchase : Singleton<GamePurchase>, IPurchaseDelegate
 
     public void OnPurchaseFailure(string productId, PurchaseFailureReason reason)
     {
-        Debug.Log("OnPurchaseComplete: Id: " + productId + "  FailureReason: " + reason);
+        Debug.Log("OnPurchaseFailure: Id: " + productId + "  FailureReason: " + reason);
     }
 }

@@ -3,7 +3,7 @@ using Belnolio.Panels;
 
 public class MenuPanel : WooPanel
 {
-    GameManager gameManager;
+    GameManager gameManager => Singleton<GameManager>.Instance;
 
     void OnOpen()
     {

@@ -60,7 +60,7 @@ public class PercussionBehaviour : MonoBehaviour
     }
     private void OnDestroy()
     {
-        thisTransform.parent.DOKill();
+        thisTransform.parent?.DOKill();
     }
 
     private void Awake()

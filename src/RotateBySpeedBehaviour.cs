@@ -23,9 +23,9 @@ public class RotateBySpeedBehaviour : MonoBehaviour
 
     private void OnEnable()
     {
-        Wooplex.Panels.PanelManager.GetPanel<InputPanel>().OnInputMove.AddListener(OnInputMove);
-        Wooplex.Panels.PanelManager.GetPanel<InputPanel>().OnInputStart.AddListener(OnInputStart);
-        Wooplex.Panels.PanelManager.GetPanel<InputPanel>().OnInputEnd.AddListener(OnInputEnd);
+        Belnolio.Panels.PanelManager.GetPanel<InputPanel>().OnInputMove.AddListener(OnInputMove);
+        Belnolio.Panels.PanelManager.GetPanel<InputPanel>().OnInputStart.AddListener(OnInputStart);
+        Belnolio.Panels.PanelManager.GetPanel<InputPanel>().OnInputEnd.AddListener(OnInputEnd);
     }
 
     private void OnInputStart(Vector2 pos)

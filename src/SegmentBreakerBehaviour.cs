@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using Belnolio.Panels;
+using static SkinColorSetterBehaviour;
 
 /// <summary>
 /// Each physics step tests a small sphere 1.3 units below the ball. Only the top segment of the
@@ -104,7 +105,7 @@ public class SegmentBreakerBehaviour : MonoBehaviour
 
 	bool IsObstacle(Collider other)
     {
-        return other.GetComponent<SkinColorSetterBehaviour>() != null && other.GetComponent<SkinColorSetterBehaviour>().MeshCT == SkinColorType.Obstacle;
+        return other.GetComponent<SkinColorSetterBehaviour>() != null && other.GetComponent<SkinColorSetterBehaviour>().MeshCT == SkinColorType.Bad;
     }
     bool IsJumpTrigger(Collider other)
     {

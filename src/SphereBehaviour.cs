@@ -1,6 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
-using Wooplex.Panels;
+using Belnolio.Panels;
 
 public class SphereBehaviour : MonoBehaviour
 {

@@ -26,11 +26,13 @@ public class UIPanel : WooPanel
     public void RestorePurchases()
     {
         Debug.Log("Call RestorePurchases");
+        Singleton<GamePurchase>.Instance.RestorePurchases();
     }
 
     public void NoAds()
     {
         Debug.Log("Call NoAds");
+        Singleton<GamePurchase>.Instance.Purchase("noads");
     }
 
 }

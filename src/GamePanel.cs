@@ -1,0 +1,5 @@
+using Belnolio.Panels;
+
+public class GamePanel : WooPanel
+{
+}

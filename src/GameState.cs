@@ -1,0 +1,6 @@
+public enum GameState
+{
+    Awake,
+    Running,
+    Ended
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LeaderboardManager : Singleton<LeaderboardManager>
+{
+    public void ShowLeaderboard()
+    {
+        Social.ShowLeaderboardUI();
+    }
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class LevelProgressRequirement
+{
+    public float RequiredProgress = 20f;
+}
