@@ -136,20 +136,17 @@ public class GameTests
     }
 
     [Fact]
-    public void LettingGoDuringTheGraceDelaySurvivesWithoutANearMissBeforeFiveRings()
+    public void LettingGoDuringTheGraceDelaySurvivesAndIsANearMissOnlyAfterFiveRings()
     {
         AllGood();
         Paint(4, SkinColorType.Bad);
         Run("press");
         Assert.True(Until(() => Breaker.HasDelayedDeath));
         Run("release", "wait 1");
-        Assert.False(Game.IsDead);
+        Assert.False(Game.IsDead || Breaker.HasDelayedDeath);
         Assert.False(IsOpen<NearMissPanel>());
-    }
 
-    [Fact]
-    public void LettingGoOverABadPieceAfterFiveRingsIsANearMiss()
-    {
+        Program.Start();
         AllGood();
         Paint(5, SkinColorType.Bad);
         Run("press");
