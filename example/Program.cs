@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using Belnolio.Panels;
 using TMPro;
 using UnityEngine;
@@ -18,6 +19,7 @@ public static class Program
 
     public static void Main()
     {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Start();
         Console.WriteLine("Commands: " + Commands);
         string line;
@@ -90,9 +92,13 @@ public static class Program
                     break;
             }
         }
-        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is InvalidCastException)
         {
             Console.WriteLine("usage: " + Commands);
+        }
+        catch (TargetInvocationException e)
+        {
+            Debug.LogException(e.InnerException);
         }
         ReportPanels();
         return true;
