@@ -160,7 +160,6 @@ namespace UnityEngine
 
         public static void InitState(int seed) => generator = new System.Random(seed);
         public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
-        public static int Range(int min, int max) => max > min ? generator.Next(min, max) : min;
     }
 
     public struct Bounds

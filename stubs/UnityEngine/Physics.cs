@@ -46,7 +46,7 @@ namespace UnityEngine
     {
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Acceleration, Impulse }
 
     public class Rigidbody : Component
     {
@@ -62,7 +62,6 @@ namespace UnityEngine
                 case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
                 case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
                 case ForceMode.Impulse: velocity += force / mass; break;
-                case ForceMode.VelocityChange: velocity += force; break;
             }
         }
 

@@ -23,7 +23,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material sharedMaterial = new Material();
-        public Material material => sharedMaterial;
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
 
