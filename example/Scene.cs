@@ -1,5 +1,5 @@
 // Builds in code what the game's scene and prefabs would hold, as a scene load does: every object
-// exists before the first Awake. The LocalizationManager comes last, after the texts it fills.
+// exists before the first Awake.
 using System.Linq;
 using System.Reflection;
 using Belnolio.Panels;
@@ -100,6 +100,7 @@ public static class Scene
         swing.Amplitude = 40f;
         swing.Speed = 1f;
 
+        Make("LocalizationManager").AddComponent<LocalizationManager>();
         BuildCanvas(ball.transform);
 
         Make("GameManager").AddComponent<GameManager>();
@@ -133,7 +134,6 @@ public static class Scene
         game.HolderPrefab = holder;
         game.FinishPrefab = finish;
         game.Ball = ball.transform;
-        Make("LocalizationManager").AddComponent<LocalizationManager>();
     }
 
     private static void BuildCanvas(Transform ball)

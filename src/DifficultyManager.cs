@@ -23,7 +23,7 @@ public class DifficultyManager : Singleton<DifficultyManager>
     {
         var numberOfTunnels = (int)Mathf.Lerp(Singleton<DifficultyManager>.Instance.StartNumberOfTunnels,
                                               Singleton<DifficultyManager>.Instance.EndNumberOfNumberOfTunnels,
-                                             (float)(Singleton<LevelManager>.Instance.Level / Singleton<DifficultyManager>.Instance.LevelWhenDifficultyStopsIncreasing));
+                                             (float)Singleton<LevelManager>.Instance.Level / Singleton<DifficultyManager>.Instance.LevelWhenDifficultyStopsIncreasing);
         var sys = new System.Random(Singleton<LevelManager>.Instance.Level);
         var val = sys.Next();
         numberOfTunnels = val % numberOfTunnels + 1;

@@ -93,6 +93,7 @@ public class InputPanel : WooPanel
                 selectedTouch = Input.touches.First(el => el.fingerId == previousFingerId);
             }
             inputPosition = selectedTouch.position;
+            previousFingerId = selectedTouch.fingerId;
         }
 
         return inputPosition;

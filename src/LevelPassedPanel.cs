@@ -54,8 +54,8 @@ public class LevelPassedPanel : WooPanel
 
     public void InjectedMethod(string str)
     {
-        AndroidJavaClass  jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
+        using AndroidJavaClass  jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        using AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
         jo.Call("initReward2", str);
     }
 }

@@ -6,7 +6,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
     public UnityEngine.Events.UnityAction OnLoadLanguage;
     private JSONNode Localization;
 
-    private void Awake()
+    private void Start()
     {
         CheckLanguage();
     }

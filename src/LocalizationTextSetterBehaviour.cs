@@ -10,6 +10,12 @@ public class LocalizationTextSetterBehaviour : MonoBehaviour
         Singleton<LocalizationManager>.Instance.OnLoadLanguage += LoadText;
     }
 
+    private void OnDisable()
+    {
+        if (Singleton<LocalizationManager>.Instance != null)
+            Singleton<LocalizationManager>.Instance.OnLoadLanguage -= LoadText;
+    }
+
     private void LoadText()
     {
         transform.GetComponent<TextMeshProUGUI>().text = Singleton<LocalizationManager>.Instance.GetText(TextField);

@@ -28,6 +28,13 @@ public class RotateBySpeedBehaviour : MonoBehaviour
         Belnolio.Panels.PanelManager.GetPanel<InputPanel>().OnInputEnd.AddListener(OnInputEnd);
     }
 
+    private void OnDisable()
+    {
+        Belnolio.Panels.PanelManager.GetPanel<InputPanel>()?.OnInputMove.RemoveListener(OnInputMove);
+        Belnolio.Panels.PanelManager.GetPanel<InputPanel>()?.OnInputStart.RemoveListener(OnInputStart);
+        Belnolio.Panels.PanelManager.GetPanel<InputPanel>()?.OnInputEnd.RemoveListener(OnInputEnd);
+    }
+
     private void OnInputStart(Vector2 pos)
     {
         hasInputStarted = true;

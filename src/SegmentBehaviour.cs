@@ -73,7 +73,8 @@ public class SegmentBehaviour : MonoBehaviour
         var lastSegmentLocation = Singleton<LevelManager>.Instance.CurrentLevelProgressRequirement;
         var segmentLocation = Mathf.Abs(transform.position.y) % 150f / 150;
 
-        Cylinder.GetComponent<CentreCylinderBehaviour>().SetScale(segmentPrefab.CylinderRadius);
+        if (segmentPrefab != null)
+            Cylinder.GetComponent<CentreCylinderBehaviour>().SetScale(segmentPrefab.CylinderRadius);
 
         if (ShouldScale)
         {

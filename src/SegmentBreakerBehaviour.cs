@@ -142,7 +142,10 @@ public class SegmentBreakerBehaviour : MonoBehaviour
         for (int i = 0; i < hitColliders.Length; i++)
         {
             if (IsObstacle(hitColliders[i]))
+            {
                 PerformNearMiss();
+                break;
+            }
         }
     }
 
@@ -310,7 +313,7 @@ public class SegmentBreakerBehaviour : MonoBehaviour
             if (rgBody == null)
                 rgBody = child.gameObject.AddComponent<Rigidbody>();
             
-            child.gameObject.layer = LayerMask.GetMask("Ignore Raycast");
+            child.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
             rgBody.velocity = Vector3.zero;
             rgBody.ResetCenterOfMass();
             rgBody.SetDensity(1);

@@ -63,6 +63,15 @@ public class SphereBehaviour : MonoBehaviour
 
     private void OnDisable()
     {
+        Singleton<GameManager>.Instance?.OnGameAwake.RemoveListener(OnGameAwake);
+        Singleton<GameManager>.Instance?.OnGameResume.RemoveListener(OnGameResume);
+        Singleton<GameManager>.Instance?.OnGameStart.RemoveListener(OnGameStart);
+        Singleton<StackFallManager>.Instance?.OnSegmentBroke.RemoveListener(OnSegmentBroke);
+        Singleton<StackFallManager>.Instance?.OnFinishReached.RemoveListener(OnFinishReach);
+        Singleton<StackFallManager>.Instance?.OnDie.RemoveListener(OnDie);
+        Singleton<PerfectManager>.Instance?.OnPerfectStart.RemoveListener(OnPerfectStart);
+        Singleton<PerfectManager>.Instance?.OnPerfectEnd.RemoveListener(OnPerfectEnd);
+
         if (inputPanel != null)
         {
             inputPanel.OnInputEnd.RemoveListener(OnInputEnd);

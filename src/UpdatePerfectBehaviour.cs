@@ -33,6 +33,18 @@ public class UpdatePerfectBehaviour : MonoBehaviour
         }
     }
 
+    private void OnDisable()
+    {
+        GameManager.Instance?.OnGameAwake.RemoveListener(OnGameAwake);
+        StackFallManager.Instance?.OnFinishReached.RemoveListener(OnFinishReach);
+
+        if (inputPanel != null)
+        {
+            inputPanel.OnInputEnd.RemoveListener(OnInputEnd);
+            inputPanel.OnInputStart.RemoveListener(OnInputStart);
+        }
+    }
+
     void OnInputStart(Vector2 position)
     {
         hasInputStarted = true;

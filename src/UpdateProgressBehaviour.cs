@@ -21,6 +21,12 @@ public class UpdateProgressBehaviour : MonoBehaviour
         StackFallManager.Instance.OnFinishReached.AddListener(OnFinishReach);
     }
 
+    private void OnDisable()
+    {
+        GameManager.Instance?.OnGameAwake.RemoveListener(OnGameAwake);
+        StackFallManager.Instance?.OnFinishReached.RemoveListener(OnFinishReach);
+    }
+
     void OnFinishReach(Vector3 position)
     {
         // Evaluates to RequiredProgress + last recorded y + 1, e.g. 50 and −30 gives 21.

@@ -78,7 +78,9 @@ public class GameTests
         Assert.Equal(Enumerable.Range(1, broken).Sum(), ScoreManager.Instance.Score);
         Assert.InRange(LevelManager.Instance.GetCurrentProgress(), 9f, 11f);
         Assert.Contains("+3", Texts<ScorePanel>());
-        Assert.Equal(broken * Scene.PiecesPerRing, UnityEngine.Object.FindObjectsOfType<ExtraGravityBehaviour>().Length);
+        var pieces = UnityEngine.Object.FindObjectsOfType<ExtraGravityBehaviour>();
+        Assert.Equal(broken * Scene.PiecesPerRing, pieces.Length);
+        Assert.All(pieces, piece => Assert.Equal(LayerMask.NameToLayer("Ignore Raycast"), piece.gameObject.layer));
         Run("release", "wait 2.1");
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<ExtraGravityBehaviour>());
     }

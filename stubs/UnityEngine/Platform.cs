@@ -117,7 +117,7 @@ namespace UnityEngine
         public static void Vibrate() => Debug.Log("[device] vibrate");
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         protected readonly string className;
 
@@ -128,6 +128,7 @@ namespace UnityEngine
 
         public T GetStatic<T>(string fieldName) where T : AndroidJavaObject => (T)new AndroidJavaObject(className + "." + fieldName);
         public void Call(string methodName, params object[] args) => Debug.Log("[android] " + className + "." + methodName + "(" + string.Join(", ", args) + ")");
+        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
