@@ -30,9 +30,10 @@ public class RotateBySpeedBehaviour : MonoBehaviour
 
     private void OnDisable()
     {
-        Belnolio.Panels.PanelManager.GetPanel<InputPanel>()?.OnInputMove.RemoveListener(OnInputMove);
-        Belnolio.Panels.PanelManager.GetPanel<InputPanel>()?.OnInputStart.RemoveListener(OnInputStart);
-        Belnolio.Panels.PanelManager.GetPanel<InputPanel>()?.OnInputEnd.RemoveListener(OnInputEnd);
+        var inputPanel = Belnolio.Panels.PanelManager.GetPanel<InputPanel>();
+        inputPanel?.OnInputMove.RemoveListener(OnInputMove);
+        inputPanel?.OnInputStart.RemoveListener(OnInputStart);
+        inputPanel?.OnInputEnd.RemoveListener(OnInputEnd);
     }
 
     private void OnInputStart(Vector2 pos)
