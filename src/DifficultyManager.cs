@@ -24,8 +24,8 @@ public class DifficultyManager : Singleton<DifficultyManager>
         var numberOfTunnels = (int)Mathf.Lerp(Singleton<DifficultyManager>.Instance.StartNumberOfTunnels,
                                               Singleton<DifficultyManager>.Instance.EndNumberOfNumberOfTunnels,
                                              (float)Singleton<LevelManager>.Instance.Level / Singleton<DifficultyManager>.Instance.LevelWhenDifficultyStopsIncreasing);
-        var sys = new System.Random(Singleton<LevelManager>.Instance.Level);
-        var val = sys.Next();
+        var random = new System.Random(Singleton<LevelManager>.Instance.Level);
+        var val = random.Next();
         numberOfTunnels = val % numberOfTunnels + 1;
 
         var positionAt = positionY / (float)Singleton<LevelManager>.Instance.CurrentLevelProgressRequirement.RequiredProgress;

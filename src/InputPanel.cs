@@ -86,8 +86,8 @@ public class InputPanel : WooPanel
 
             Touch selectedTouch = Input.touches[0];
 
-            // Check if see same finger is pressend.
-            // If not take first.
+            // Keep the same finger while it is pressed;
+            // otherwise take the first.
             if (isSameFingerPressed)
             {
                 selectedTouch = Input.touches.First(el => el.fingerId == previousFingerId);

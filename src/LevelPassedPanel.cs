@@ -19,9 +19,9 @@ public class LevelPassedPanel : WooPanel
         ScoreText.text     = Singleton<ScoreManager>.Instance.Score.ToString();
         float PercentValue = Mathf.Clamp(Singleton<LevelManager>.Instance.GetCurrentProgress() / Singleton<LevelManager>.Instance.CurrentLevelProgressRequirement.RequiredProgress * 100, 0, 99);
         LevelText.text     = "Level " + Singleton<LevelManager>.Instance.Level.ToString() + " COMPLETED";
-        int Level = Singleton<LevelManager>.Instance.Level;
+        int level = Singleton<LevelManager>.Instance.Level;
 
-        if (Level % 3 != 0)
+        if (level % 3 != 0)
         {
             return;
         }

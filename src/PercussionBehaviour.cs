@@ -6,7 +6,7 @@ using static SkinColorSetterBehaviour;
 
 public class PercussionBehaviour : MonoBehaviour
 {
-    private Vector3 startingPosition;
+    private Vector3 startingScale;
     [Range(0f, 1f)]
     public float BadChance;
     public GameObject BadPrefab;
@@ -40,10 +40,10 @@ public class PercussionBehaviour : MonoBehaviour
 
         if (neighbors.All(el => el.MeshCT == SkinColorType.Bad))
         {
-            var goodNeighborIndex = Singleton<DifficultyManager>.Instance.GetCurrentNumberOfTunnels(-thisTransform.position.y);
+            var numberOfTunnels = Singleton<DifficultyManager>.Instance.GetCurrentNumberOfTunnels(-thisTransform.position.y);
 
-            var sys = new System.Random(-(int)thisTransform.position.y / ((int)Singleton<LevelManager>.Instance.CurrentLevelProgressRequirement.RequiredProgress / goodNeighborIndex));
-            var val = sys.Next(neighbors.Count);
+            var random = new System.Random(-(int)thisTransform.position.y / ((int)Singleton<LevelManager>.Instance.CurrentLevelProgressRequirement.RequiredProgress / numberOfTunnels));
+            var val = random.Next(neighbors.Count);
             var neighborIndex = val % 3;
 
             var neighbor = neighbors[neighborIndex];
@@ -75,7 +75,7 @@ public class PercussionBehaviour : MonoBehaviour
     {
         if (thisTransform.parent != null)
         {
-            startingPosition = thisTransform.parent.localScale;
+            startingScale = thisTransform.parent.localScale;
             skinColorSetter = GetComponent<SkinColorSetterBehaviour>();
 
             if (skinColorSetter != null &&
@@ -159,11 +159,11 @@ public class PercussionBehaviour : MonoBehaviour
     {
         if (thisTransform.parent != null)
         {
-            thisTransform.parent.DOScaleY(startingPosition.y * 0.8f, 0.05f).OnComplete(() =>
+            thisTransform.parent.DOScaleY(startingScale.y * 0.8f, 0.05f).OnComplete(() =>
             {
                 if (thisTransform.parent != null)
                 {
-                    thisTransform.parent.DOScaleY(startingPosition.y, 0.1f);
+                    thisTransform.parent.DOScaleY(startingScale.y, 0.1f);
                 }
             });
         }

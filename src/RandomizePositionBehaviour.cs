@@ -12,10 +12,10 @@ public class RandomizePositionBehaviour : MonoBehaviour
 
     private void RandomizePosition()
     {
-        var positon = transform.position;
-        positon.x += UnityEngine.Random.Range(MinRandomPositionX, MaxRandomPositionX);
+        var position = transform.position;
+        position.x += UnityEngine.Random.Range(MinRandomPositionX, MaxRandomPositionX);
 
-        transform.position = positon;
+        transform.position = position;
     }
 
     private void Update()

@@ -173,7 +173,7 @@ public class SphereBehaviour : MonoBehaviour
     {
     }
 
-    private void UpdateScaleAccoringToDelayedDeath()
+    private void UpdateScaleAccordingToDelayedDeath()
     {
         if (segmentBreaker.HasDelayedDeath)
         {
@@ -188,6 +188,6 @@ public class SphereBehaviour : MonoBehaviour
 
     private void Update()
     {
-        UpdateScaleAccoringToDelayedDeath();
+        UpdateScaleAccordingToDelayedDeath();
     }
 }
