@@ -21,19 +21,16 @@ public class DifficultyManager : Singleton<DifficultyManager>
 
     public int GetCurrentNumberOfTunnels(float positionY)
     {
-        var numberOfTunnels = (int)Mathf.Lerp(Singleton<DifficultyManager>.Instance.StartNumberOfTunnels,
-                                              Singleton<DifficultyManager>.Instance.EndNumberOfNumberOfTunnels,
-                                             (float)Singleton<LevelManager>.Instance.Level / Singleton<DifficultyManager>.Instance.LevelWhenDifficultyStopsIncreasing);
+        var numberOfTunnels = (int)Mathf.Lerp(StartNumberOfTunnels,
+                                              EndNumberOfNumberOfTunnels,
+                                             (float)Singleton<LevelManager>.Instance.Level / LevelWhenDifficultyStopsIncreasing);
         var random = new System.Random(Singleton<LevelManager>.Instance.Level);
         var val = random.Next();
         numberOfTunnels = val % numberOfTunnels + 1;
 
-        var positionAt = positionY / (float)Singleton<LevelManager>.Instance.CurrentLevelProgressRequirement.RequiredProgress;
+        var positionAt = positionY / Singleton<LevelManager>.Instance.CurrentLevelProgressRequirement.RequiredProgress;
         var currentDifficultyTarget = DifficultyCurve.Evaluate(positionAt);
         var currentDifficultyTargetNormalized = Mathf.Clamp01(currentDifficultyTarget);
-
-        var lastKeyTime = (float)DifficultyCurve.keys[DifficultyCurve.length - 1].time;
-        var firstKeyTime = (float)DifficultyCurve.keys[0].time;
 
         numberOfTunnels = (int)(numberOfTunnels * currentDifficultyTargetNormalized);
 

@@ -78,7 +78,7 @@ public class InputPanel : WooPanel
 
     private Vector2 GetCurrentInputScreenPosition()
     {
-        var inputPosition = (Vector3)Input.mousePosition;
+        var inputPosition = Input.mousePosition;
 
         if (Input.touchCount > 0)
         {

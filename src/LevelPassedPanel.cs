@@ -17,7 +17,6 @@ public class LevelPassedPanel : WooPanel
     {
         BestScoreText.text = "Best: " + Singleton<ScoreManager>.Instance.BestScore.ToString();
         ScoreText.text     = Singleton<ScoreManager>.Instance.Score.ToString();
-        float PercentValue = Mathf.Clamp(Singleton<LevelManager>.Instance.GetCurrentProgress() / Singleton<LevelManager>.Instance.CurrentLevelProgressRequirement.RequiredProgress * 100, 0, 99);
         LevelText.text     = "Level " + Singleton<LevelManager>.Instance.Level.ToString() + " COMPLETED";
         int level = Singleton<LevelManager>.Instance.Level;
 

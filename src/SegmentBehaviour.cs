@@ -25,7 +25,7 @@ public class SegmentBehaviour : MonoBehaviour
             var progressPercentage = 0;
             segmentPrefab = Singleton<SegmentsManager>.Instance.GetActiveSegment(progressPercentage);
 
-            var prefab = Instantiate(segmentPrefab.Segment, transform);
+            Instantiate(segmentPrefab.Segment, transform);
         }
 
         Singleton<StackFallManager>.Instance.Segments.Add(this);
@@ -37,8 +37,7 @@ public class SegmentBehaviour : MonoBehaviour
 
         var difficultyPercentageNormalized = UnityEngine.Random.Range(0f, 1f);
 
-        var bad = min;
-        if (difficultyPercentageNormalized < bad)
+        if (difficultyPercentageNormalized < min)
         {
             difficultyPercentageNormalized = 1f;
         }
@@ -70,7 +69,6 @@ public class SegmentBehaviour : MonoBehaviour
             }
         }
 
-        var lastSegmentLocation = Singleton<LevelManager>.Instance.CurrentLevelProgressRequirement;
         var segmentLocation = Mathf.Abs(transform.position.y) % 150f / 150;
 
         if (segmentPrefab != null)
@@ -78,7 +76,7 @@ public class SegmentBehaviour : MonoBehaviour
 
         if (ShouldScale)
         {
-            transform.localScale = transform.localScale + new Vector3(1f, 0, 1f) * Singleton<SegmentsManager>.Instance.ScaleCurve.Evaluate(segmentLocation) * 0.5f; ;
+            transform.localScale = transform.localScale + new Vector3(1f, 0, 1f) * Singleton<SegmentsManager>.Instance.ScaleCurve.Evaluate(segmentLocation) * 0.5f;
         }
 
         Cylinder.parent = null;
@@ -99,7 +97,6 @@ public class SegmentBehaviour : MonoBehaviour
     public void MakeGood()
     {
         var childColliders = GetComponentsInChildren<PercussionBehaviour>();
-        var size = transform.localScale;
 
         for (int i = 0; i < childColliders.Length; i++)
         {

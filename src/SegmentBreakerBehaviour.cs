@@ -292,7 +292,7 @@ public class SegmentBreakerBehaviour : MonoBehaviour
     void DestroySegment(GameObject segment)
 	{
         Explode(segment);
-        Destroy(segment.gameObject.transform.gameObject);
+        Destroy(segment);
         segment.transform.parent.gameObject.SetActive(false);
         
     }

@@ -193,7 +193,6 @@ namespace UnityEngine
             this.keys = keys.OrderBy(k => k.time).ToArray();
         }
 
-        public int length => keys.Length;
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
             new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 
