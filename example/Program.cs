@@ -1,5 +1,6 @@
 // The example host does the engine's part: it builds the scene, runs the frames and reads one command a
-// line from standard input (touches, button clicks, panels and `show`, the screen as text).
+// line from standard input (touches, button clicks, panels and `show`, the screen as text). At the end of
+// the input or on `quit` it saves PlayerPrefs, as Unity does when the application quits.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,6 +27,7 @@ public static class Program
         while ((line = Console.ReadLine()) != null && Execute(line))
         {
         }
+        PlayerPrefs.Save();
     }
 
     /// <summary>Loads the scene and runs its first frame, with the pointer in the middle of the screen; reports the input panel's taps and swipes.</summary>

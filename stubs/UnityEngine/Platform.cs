@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's services and the device (UnityEngine): time, input set by the host,
-// PlayerPrefs kept in a file between runs, Resources read from the output's Resources/ folder, the
-// system language from the current culture, Debug.Log to standard output, and audio, social,
-// vibration and Android calls that only log what they were asked to do.
+// PlayerPrefs kept in a file between runs (written by Save), Resources read from the output's
+// Resources/ folder, the system language from the current culture, Debug.Log to standard output,
+// and audio, social, vibration and Android calls that only log what they were asked to do.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -43,17 +43,8 @@ namespace UnityEngine
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var value) ? value : defaultValue;
 
-        public static void SetInt(string key, int value)
-        {
-            Values[key] = value;
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
+        public static void SetInt(string key, int value) => Values[key] = value;
+        public static void DeleteAll() => Values.Clear();
 
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
     }
